@@ -57,5 +57,13 @@ namespace Seldalia.AppCommon.CommonDialog
         PS5NotFoundUSB,
         /// <summary>この USB ストレージには<br/>十分な空き容量がありません。<br/>PS5 上で空き容量を確保してください。<br/>」</summary>
         PS5NotCapacity,
+        /// <summary>PS4 につないだ USB ストレージに接続しています。</summary>
+        PS4Mount,
+        /// <summary>PS5 につないだ USB ストレージに接続しています。</summary>
+        PS5Mount,
+        /// <summary>PS4 につないだ USB ストレージにアクセスしています。</summary>
+        PS4Export,
+        /// <summary>PS5 につないだ USB ストレージにアクセスしています。</summary>
+        PS5Export,
     }
 }

@@ -148,7 +148,7 @@ namespace Seldalia.AppCommon.Pagination
             ShowCursorUIAction = showCursorUIAction;
             MoveCursorUIAction = moveCursorUIAction;
             MaxPageCount = maxPageCount;
-            KeyGuideViewModeType = isShowGuide ? KeyGuideViewMode.Pagination : KeyGuideViewMode.PaginationNoShow;
+            KeyGuideViewModeType = isShowGuide ? KeyGuideViewMode.ShowSelf : KeyGuideViewMode.NotShow;
 
             // The mouse scroll buttons share MoveToNextPage and MoveToPreviousPage, so mouse and
             // keyboard page turns obey the same bounds checks.

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 namespace Seldalia.AppCommon.UserData
 {
-    [System.Serializable]
+    [global::System.Serializable]
     public class UserData : Seldalia.AppCommon.LocalStorage.ALocalStorageData
     {
         public Seldalia.AppCommon.Localize.LocalizeLanguage SelectedLocalizeLanguage

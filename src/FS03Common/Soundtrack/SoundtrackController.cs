@@ -179,7 +179,7 @@ namespace Seldalia.FS03Common.Soundtrack
                 () =>
                 {
                     //ゲーム本編復帰
-                    SingletonMonoBehaviour<Seldalia.AppCommon.SceneLoad.SceneLoadManager>.Instance.LoadScene((int) Seldalia.AppCommon.SceneLoad.SceneName.Top);
+                    SingletonMonoBehaviour<Seldalia.AppCommon.SceneLoad.SceneLoadManager>.Instance.LoadScene((int) Seldalia.FS03Common.System.FS03CommonConstant.SceneId.TopScene);
                 },
                 () =>
                 {

@@ -98,7 +98,7 @@ namespace Seldalia.FS03Common.SoundtrackExport
             });
 
             SingletonMonoBehaviour<CommonDialogManager>.Instance.Open(
-                IsPS5AndJapanese() ? CommonDialogType.PS54BackupConfirm : CommonDialogType.PS4BackupConfirm,
+                IsPS5AndJapanese() ? CommonDialogType.PS5ExportConfirm : CommonDialogType.PS4ExportConfirm,
                 commonDialogModel);
         }
 
@@ -164,7 +164,7 @@ namespace Seldalia.FS03Common.SoundtrackExport
             });
 
             SingletonMonoBehaviour<CommonDialogManager>.Instance.Open(
-                IsPS5AndJapanese() ? CommonDialogType.PS54Mount : CommonDialogType.PS4Mount,
+                IsPS5AndJapanese() ? CommonDialogType.PS5Mount : CommonDialogType.PS4Mount,
                 commonDialogModel);
 
             Debug.Log("ダイアログ表示：USB接続中");
@@ -252,7 +252,7 @@ namespace Seldalia.FS03Common.SoundtrackExport
             });
 
             SingletonMonoBehaviour<CommonDialogManager>.Instance.Open(
-                IsPS5AndJapanese() ? CommonDialogType.PS54Export : CommonDialogType.PS4Export,
+                IsPS5AndJapanese() ? CommonDialogType.PS5Export : CommonDialogType.PS4Export,
                 commonDialogModel);
 
             Debug.Log("ダイアログ表示：USBアクセス中");
@@ -404,16 +404,16 @@ namespace Seldalia.FS03Common.SoundtrackExport
             {
                 case PS4USBErrorType.NotFound:
                 case PS4USBErrorType.Nodev:
-                    type = IsPS5AndJapanese() ? CommonDialogType.PS54ConnectError : CommonDialogType.PS4ConnectError;
+                    type = IsPS5AndJapanese() ? CommonDialogType.PS5USBConnection : CommonDialogType.PS4USBConnection;
                     break;
                 case PS4USBErrorType.Inval:
                     type = CommonDialogType.ConnectError;
                     break;
                 case PS4USBErrorType.Busy:
-                    type = IsPS5AndJapanese() ? CommonDialogType.PS54StorageNotFound : CommonDialogType.PS4StorageNotFound;
+                    type = IsPS5AndJapanese() ? CommonDialogType.PS5NotFoundUSB : CommonDialogType.PS4NotFoundUSB;
                     break;
                 case PS4USBErrorType.NotCapacity:
-                    type = IsPS5AndJapanese() ? CommonDialogType.PS54NotCapacity : CommonDialogType.PS4NotCapacity;
+                    type = IsPS5AndJapanese() ? CommonDialogType.PS5NotCapacity : CommonDialogType.PS4NotCapacity;
                     break;
                 case PS4USBErrorType.Failed:
                     type = CommonDialogType.ExportFailed;
