@@ -2,7 +2,6 @@ namespace Seldalia.Player
 {
     using global::System;
     using global::System.Collections.Concurrent;
-    using global::System.Diagnostics;
     using global::System.Linq;
     using global::System.Threading;
     using UnityEngine;
@@ -47,7 +46,7 @@ namespace Seldalia.Player
 
             EngineLoop.Start(index);
             var commands = new InputCommands();
-            var clock = Stopwatch.StartNew();
+            var clock = global::System.Diagnostics.Stopwatch.StartNew();
             double last = 0;
             while (!EngineLoop.IsQuitRequested)
             {

@@ -145,7 +145,8 @@ namespace UnityEngine
             }
         }
 
-        internal static void Post(Action action) => nextFrame.Add(action);
+        /// <summary>Runs the action on the loop at the start of the next frame.</summary>
+        public static void Post(Action action) => nextFrame.Add(action);
 
         internal static void Invoke(Action action)
         {

@@ -108,7 +108,7 @@ namespace UnityEngine
     public sealed class GameObject : Object
     {
         internal static readonly List<GameObject> Live = new List<GameObject>();
-        internal readonly List<Component> Components = new List<Component>();
+        internal List<Component> Components = new List<Component>();
         internal bool IsPrefab;
         private bool active = true;
         private Scene sceneRef;
@@ -130,6 +130,9 @@ namespace UnityEngine
 
         public Transform transform { get; private set; }
         public GameObject gameObject => this;
+
+        /// <summary>The first active object of that name in the loaded scenes, or null.</summary>
+        public static GameObject Find(string name) => Live.FirstOrDefault(go => !go.IsPrefab && go.name == name && go.activeInHierarchy);
         public Scene scene => sceneRef;
         public bool activeSelf => active;
         public bool activeInHierarchy => !isDestroyed && active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
@@ -211,7 +214,7 @@ namespace UnityEngine
         {
             bool prefab = EngineLoop.BuildingPrefab;
             var copy = (GameObject)MemberwiseCloneObject();
-            copy.Components.Clear();
+            copy.Components = new List<Component>();
             copy.IsPrefab = prefab;
             copy.sceneRef = prefab ? default : SceneManager.SceneForNewObjects;
             map[this] = copy;

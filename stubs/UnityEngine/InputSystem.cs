@@ -246,11 +246,7 @@ namespace UnityEngine.InputSystem.Controls
 
         public Vector2 ReadValueFromPreviousFrame() => valueFrame == Time.frameCount ? previousValue : ValueAtEndOf(Time.frameCount - 1);
 
-        public override float EvaluateMagnitude()
-        {
-            Vector2 v = ReadValue();
-            return (float)Math.Sqrt(v.x * v.x + v.y * v.y);
-        }
+        public override float EvaluateMagnitude() => ReadValue().magnitude;
 
         internal void Apply(Vector2 input)
         {
