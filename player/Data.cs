@@ -3,14 +3,14 @@ namespace Seldalia.Player
     /// <summary>Resources paths of the assets that the scene files reference.</summary>
     public static class Data
     {
-        public const string UIAtlas = "TODO";
-        public const string InputKeyAtlas = "TODO";
-        public const string CreditAtlas = "TODO";
-        public const string CreditPageLayoutData = "TODO";
-        public const string DialogInfo = "TODO";
-        public const string SoundtrackUIAtlas = "TODO";
-        public const string SoundtrackBackgroundAtlas = "TODO";
-        public const string SoundMasterData = "TODO";
-        public const string MouseUIAtlas = "TODO";
+        public const string UIAtlas = "UsingMipMaps/LocalizedUI/English/UISpriteAtlas";
+        public const string InputKeyAtlas = "UsingMipMaps/KeyGuide/English/InputKeySpriteAtlas";
+        public const string CreditAtlas = "UsingMipMaps/Credit/_Common/PC/Normal/Credit_000";
+        public const string CreditPageLayoutData = "Credit/MasterData/_Common/PC/CreditPageLayoutData";
+        public const string DialogInfo = "Dialog/MasterData/English/DialogMasterData";
+        public const string SoundtrackUIAtlas = "UsingMipMaps/Soundtrack/SoundNames/_Common/SoundNames";
+        public const string SoundtrackBackgroundAtlas = "Soundtrack/Background/_Common/SoundtrackBackground_0";
+        public const string SoundMasterData = "Soundtrack/MasterData/_Common/SoundMasterData";
+        public const string CommonUIAtlas = "UsingMipMaps/LocalizedUI/_Common/CommonUISpriteAtlas";
     }
 }

@@ -55,7 +55,7 @@ namespace Seldalia.Player
                     Debug.Log("> " + line);
                     commands.Execute(line);
                 }
-                if (lines.IsCompleted && !commands.IsWaiting) break;
+                if (lines.IsCompleted && !commands.IsWaiting) Application.Quit();
                 Thread.Sleep(15);
                 double now = clock.Elapsed.TotalSeconds;
                 commands.BeforeFrame();

@@ -146,7 +146,7 @@ namespace Seldalia.Player
             var scrollButtons = Add<PaginationScrollButtonViewer>(UI("PaginationScrollButtonViewer", mouseCanvas.transform),
                 "nextButtonImage", next.GetComponent<Image>(),
                 "prevButtonImage", prev.GetComponent<Image>(),
-                "commonSpriteAtlas", Asset<SpriteAtlas>(Data.MouseUIAtlas),
+                "commonSpriteAtlas", Asset<SpriteAtlas>(Data.CommonUIAtlas),
                 "nextPageUIButton", next.GetComponent<Button>(),
                 "prevPageUIButton", prev.GetComponent<Button>());
             Add<MouseUIManager>(mouseCanvas.gameObject,
@@ -166,7 +166,7 @@ namespace Seldalia.Player
             GameObject dialogManager = dialogCanvas.gameObject;
             Add<CommonDialogManager>(dialogManager,
                 "managerUICanvas", dialogCanvas,
-                "targetMasterDataLoader", dialogManager.GetComponent<CommonDialogMasterDataLoader>(),
+                "targetMasterDataLoader", dialogManager.AddComponent<CommonDialogMasterDataLoader>(),
                 "targetInputViewer", dialogInput,
                 "dialogRoot", window,
                 "messageText", message,
