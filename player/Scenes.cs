@@ -1,7 +1,6 @@
 namespace Seldalia.Player
 {
     using global::System;
-    using global::System.IO;
     using global::System.Linq;
     using Seldalia.AppCommon.AutoVisibility;
     using Seldalia.AppCommon.CommonDialog;
@@ -33,11 +32,10 @@ namespace Seldalia.Player
     /// </summary>
     public static partial class Scenes
     {
-        /// <summary>Registers the build list, points Resources at the game's data and sets the platform.</summary>
+        /// <summary>Registers the build list and sets the platform; Resources finds the game's data in Assets/Resources.</summary>
         public static void Setup(RuntimePlatform platform)
         {
             Application.platform = platform;
-            Resources.RootPath = FindResources();
             SceneManager.RegisterScene((int)FS03CommonConstant.SceneId.InitScene, nameof(FS03CommonConstant.SceneId.InitScene), InitScene);
             SceneManager.RegisterScene((int)FS03CommonConstant.SceneId.SplashScreenScene, nameof(FS03CommonConstant.SceneId.SplashScreenScene), SplashScreenScene);
             SceneManager.RegisterScene((int)FS03CommonConstant.SceneId.TopScene, nameof(FS03CommonConstant.SceneId.TopScene), () => { });
@@ -49,19 +47,6 @@ namespace Seldalia.Player
         public static int IndexOf(string sceneName)
         {
             return Enum.TryParse(sceneName, out FS03CommonConstant.SceneId id) && Enum.IsDefined(typeof(FS03CommonConstant.SceneId), id) ? (int)id : -1;
-        }
-
-        private static string FindResources()
-        {
-            foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
-            {
-                for (DirectoryInfo dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
-                {
-                    string path = Path.Combine(dir.FullName, "Assets", "Resources");
-                    if (Directory.Exists(path)) return path;
-                }
-            }
-            throw new DirectoryNotFoundException("Assets/Resources");
         }
 
         private static Canvas NewCanvas(string name, Transform parent = null)

@@ -48,6 +48,7 @@ namespace Seldalia.Tests
             string data = Path.Combine(Path.GetTempPath(), "fs03-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(data);
             Application.persistentDataPath = data;
+            Resources.RootPath = null;
             Scenes.Setup(platform);
         }
 

@@ -12,7 +12,8 @@ namespace UnityEngine
 
     public static class AudioSettings
     {
-        private static AudioConfiguration configuration = new AudioConfiguration { dspBufferSize = 1024, sampleRate = 48000 };
+        internal static readonly AudioConfiguration Default = new AudioConfiguration { dspBufferSize = 1024, sampleRate = 48000 };
+        private static AudioConfiguration configuration = Default;
 
         public static AudioConfiguration GetConfiguration()
         {

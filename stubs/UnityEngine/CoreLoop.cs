@@ -40,6 +40,10 @@ namespace UnityEngine
             IsQuitRequested = false;
             Time.Reset();
             SceneManager.Reset();
+            Screen.Reset();
+            AudioSettings.Reset(AudioSettings.Default);
+            InputSystem.Mouse.Reset();
+            InputSystem.Gamepad.Reset();
         }
 
         /// <summary>Objects made inside <paramref name="build"/> are prefabs: kept out of the scenes, they get no messages and are only copied.</summary>

@@ -188,7 +188,9 @@ namespace UnityEngine.InputSystem
             scroll = AddControl(new Vector2Control("scroll", true));
         }
 
-        public static Mouse current { get; } = new Mouse();
+        public static Mouse current { get; private set; } = new Mouse();
+
+        internal static void Reset() => current = new Mouse();
 
         /// <summary>Pointer position in screen pixels.</summary>
         public Vector2Control position { get; }
@@ -209,7 +211,9 @@ namespace UnityEngine.InputSystem
         {
         }
 
-        public static Gamepad current { get; } = new Gamepad();
+        public static Gamepad current { get; private set; } = new Gamepad();
+
+        internal static void Reset() => current = new Gamepad();
     }
 }
 

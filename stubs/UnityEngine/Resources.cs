@@ -51,7 +51,11 @@ namespace UnityEngine
         public static string RootPath
         {
             get { return rootPath ??= FindRoot(); }
-            set { rootPath = value; }
+            set
+            {
+                rootPath = value;
+                Loaded.Clear();
+            }
         }
 
         public static ResourceRequest LoadAsync(string path)

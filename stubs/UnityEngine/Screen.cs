@@ -19,6 +19,14 @@ namespace UnityEngine
             set { EngineLoop.Post(() => isFullScreen = value); }
         }
 
+        internal static void Reset()
+        {
+            width = 1920;
+            height = 1080;
+            isFullScreen = false;
+            Cursor.visible = true;
+        }
+
         /// <summary>As in the engine, the new size and mode apply when the current frame ends.</summary>
         public static void SetResolution(int width, int height, bool fullscreen)
         {
