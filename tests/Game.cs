@@ -96,13 +96,13 @@ namespace Seldalia.Tests
             }
         }
 
-        /// <summary>Types player input commands, each followed by a few frames.</summary>
+        /// <summary>Types player input commands, each followed by a few frames (a wait by its time).</summary>
         public static void Type(params string[] lines)
         {
             foreach (string line in lines)
             {
                 Input.Execute(line);
-                for (int i = 0; i < 3; i++)
+                for (int i = 0; i < 3 || Input.IsWaiting; i++)
                 {
                     Input.BeforeFrame();
                     EngineLoop.Step(Frame);

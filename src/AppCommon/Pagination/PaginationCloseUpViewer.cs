@@ -85,17 +85,5 @@ namespace Seldalia.AppCommon.Pagination
         {
             SingletonMonoBehaviour<UserInputManager>.Instance.ShowUserInputGuideView();
         }
-
-        /// <summary>
-        /// A scene change while the close-up is open takes it off the input stack, so input is not
-        /// given back to a destroyed viewer.
-        /// </summary>
-        private void OnDestroy()
-        {
-            if (IsOpening)
-            {
-                Inactive();
-            }
-        }
     }
 }
