@@ -17,7 +17,7 @@ namespace Seldalia.Player
             types[0] = typeof(RectTransform);
             components.CopyTo(types, 1);
             var go = new GameObject(name, types);
-            go.transform.SetParent(parent);
+            go.transform.SetParent(parent, false);
             return go;
         }
 

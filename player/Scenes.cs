@@ -67,7 +67,6 @@ namespace Seldalia.Player
         {
             var camera = new GameObject("Main Camera", typeof(Camera)).GetComponent<Camera>();
             Add<PlatformCanvasScaleManager>(new GameObject("PlatformCanvasScaleManager"), "mainCamera", camera);
-            new GameObject("EventSystem", typeof(EventSystem));
             new GameObject("CoroutineInsteadManager", typeof(CoroutineInsteadManager));
             new GameObject("SystemRestrictManager", typeof(SystemRestrictManager));
             new GameObject("SteamInputManager", typeof(SteamInputManager));
@@ -96,6 +95,7 @@ namespace Seldalia.Player
                 actionMap.AddAction(action.ToString());
             }
             var playerInput = inputCanvas.gameObject.AddComponent<PlayerInput>();
+            new GameObject("EventSystem", typeof(EventSystem)).transform.SetParent(inputCanvas.transform);
             playerInput.currentActionMap = actionMap;
             var deactiveInputViewer = UI("DeactiveInputViewer", inputCanvas.transform, typeof(DeactiveInputViewer)).GetComponent<DeactiveInputViewer>();
             GameObject cellPrefab = EngineLoop.BuildPrefab(() =>

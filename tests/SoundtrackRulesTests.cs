@@ -1,8 +1,10 @@
+using System.Linq;
 using Seldalia.FS03Common.Soundtrack;
 using Seldalia.Player;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Seldalia.Tests.SoundtrackTests;
 
 namespace Seldalia.Tests
 {
@@ -22,6 +24,65 @@ namespace Seldalia.Tests
             viewer.UpdatePlayTime(seconds);
 
             Assert.Equal(shown, go.GetComponent<Text>().text);
+        }
+
+        [Fact]
+        public void MovingPastEitherEndWrapsToTheOtherEnd()
+        {
+            Game.Open("SoundtrackScene");
+            Game.Type("Navigate 0 1");
+            Assert.Equal((11, 7), (Selected, Top));
+            Game.Type("Navigate 0 -1");
+            Assert.Equal((0, 0), (Selected, Top));
+        }
+
+        [Fact]
+        public void TheRingOfCellsAlwaysHoldsTheShownTracksInTheirPlaces()
+        {
+            Game.Open("SoundtrackScene");
+            foreach (int wheel in new[] { -120, -240, -1200, 360, 120, 1200 })
+            {
+                Game.Type("ScrollWheel 0 " + wheel);
+                Assert.Equal(Enumerable.Range(Top, 5), Cells.Select(c => c.SoundIndex).OrderBy(i => i));
+                Assert.All(Cells, c => Assert.Equal(-(10f + 120f * c.SoundIndex), c.GetComponent<RectTransform>().anchoredPosition.y));
+            }
+            Assert.Equal(0, Top);
+        }
+
+        [Fact]
+        public void SkipStopsAtTheEndsAndKeepsTheSelectionOffTheEdgeRows()
+        {
+            Game.Open("SoundtrackScene");
+            Game.Type("SkipNext");
+            Assert.Equal((8, 7), (Selected, Top));
+            Game.Type("SkipNext");
+            Assert.Equal((8, 7), (Selected, Top));
+            Game.Type("Navigate 0 -1", "Navigate 0 -1", "Navigate 0 -1", "SkipPrevious");
+            Assert.Equal((3, 0), (Selected, Top));
+            Game.Type("KeyGuide", "SkipNext");
+            Assert.Equal((3, 0), (Selected, Top));
+        }
+
+        [Fact]
+        public void VolumeStepsStayBetweenZeroAndOneAndAStepEndsMute()
+        {
+            Game.Open("SoundtrackScene");
+            for (int i = 0; i < 6; i++) Game.Type("Navigate 1 0");
+            Assert.Equal(1f, Audio.volume);
+            Game.Type("Mute");
+            for (int i = 0; i < 11; i++) Game.Type("Navigate -1 0");
+            Assert.Equal((0f, false), (Audio.volume, Audio.mute));
+        }
+
+        [Fact]
+        public void TheEndOfTheLastTrackStopsAndSelectsTheFirst()
+        {
+            Game.Open("SoundtrackScene");
+            Game.Type("Navigate 0 1", "Submit");
+            Game.RunUntil(() => Audio.clip != null);
+            Game.Run(Audio.clip.length + 0.5f);
+            Assert.Equal((false, 0, 0, "SoundPlay"), (Audio.isPlaying, Selected, Top, Ui<Image>("PlayStateButton").sprite.name));
+            Assert.All(Cells, c => Assert.False(c.transform.Find("SoundPlayImage").GetComponent<Image>().enabled));
         }
     }
 }

@@ -227,7 +227,7 @@ namespace UnityEngine
                 if (cc is Transform t) copy.transform = t;
             }
             Live.Add(copy);
-            copy.transform.SetParent(parent);
+            copy.transform.SetParent(parent, false);
             foreach (Transform child in transform.Children) child.gameObject.CloneTree(map, copy.transform);
             return copy;
         }
@@ -397,9 +397,11 @@ namespace UnityEngine
         {
             if (parentTransform == newParent) return;
             bool was = gameObject.activeInHierarchy;
+            Vector3 world = position;
             parentTransform?.Children.Remove(this);
             parentTransform = newParent;
             newParent?.Children.Add(this);
+            if (worldPositionStays) position = world;
             if (newParent != null && !gameObject.IsPrefab) gameObject.SetScene(newParent.gameObject.scene);
             if (!isDestroyed && was != gameObject.activeInHierarchy) EngineLoop.OnActiveChanged(gameObject, gameObject.activeInHierarchy);
         }
