@@ -57,9 +57,8 @@ namespace Seldalia.FS03Common.SoundtrackExport
             // The source list for export comes from this master data, so this must be called
             // before ExportSoundtrack.
             MasterData = masterData;
-            // Example: 100 MB gives 104857600 bytes. The product is computed in uint before it is
-            // widened, so values of 4096 or more wrap around.
-            RequiredByteCapacity = mb * 1024 * 1024;
+            // Example: 100 MB gives 104857600 bytes.
+            RequiredByteCapacity = (ulong) mb * 1024 * 1024;
             // The folder name is read once here, so later changes to the shared setting are not
             // seen until this is called again.
             ExportDirectoryName = Singleton<FS03CommonDataManager>.Instance.SoundtrackExportDirectoryName;
