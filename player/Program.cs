@@ -50,17 +50,17 @@ namespace Seldalia.Player
             double last = 0;
             while (!EngineLoop.IsQuitRequested)
             {
+                Thread.Sleep(15);
+                double now = clock.Elapsed.TotalSeconds;
+                commands.BeforeFrame();
+                EngineLoop.Step((float)(now - last));
+                last = now;
                 while (!commands.IsWaiting && lines.TryTake(out string line))
                 {
                     Debug.Log("> " + line);
                     commands.Execute(line);
                 }
                 if (lines.IsCompleted && !commands.IsWaiting) Application.Quit();
-                Thread.Sleep(15);
-                double now = clock.Elapsed.TotalSeconds;
-                commands.BeforeFrame();
-                EngineLoop.Step((float)(now - last));
-                last = now;
             }
             return 0;
         }

@@ -82,7 +82,7 @@ namespace Seldalia.Tests
             Game.RunUntil(() => Audio.clip != null);
             Game.Run(Audio.clip.length + 0.5f);
             Assert.Equal((false, 0, 0, "SoundPlay"), (Audio.isPlaying, Selected, Top, Ui<Image>("PlayStateButton").sprite.name));
-            Assert.All(Cells, c => Assert.False(c.transform.Find("SoundPlayImage").GetComponent<Image>().enabled));
+            Assert.All(Cells, c => Assert.False(Game.Get<Image>(c, "soundPlayImage").enabled));
         }
     }
 }

@@ -340,8 +340,6 @@ namespace UnityEngine
         private Action<AsyncOperation> completedHandlers;
 
         public bool isDone { get; private set; }
-        public float progress { get; private set; }
-        public bool allowSceneActivation { get; set; } = true;
 
         /// <summary>Raised when the operation is done; a handler added afterwards runs at once.</summary>
         public event Action<AsyncOperation> completed
@@ -357,7 +355,6 @@ namespace UnityEngine
         internal void Complete()
         {
             isDone = true;
-            progress = 1f;
             Action<AsyncOperation> handlers = completedHandlers;
             completedHandlers = null;
             handlers?.Invoke(this);
@@ -443,9 +440,6 @@ namespace UnityEngine
     {
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledTime => time;
-        public static float unscaledDeltaTime => deltaTime;
-        public static float realtimeSinceStartup => time;
         public static int frameCount { get; private set; }
 
         internal static void Advance(float delta)
@@ -506,24 +500,14 @@ namespace UnityEngine
     public sealed class RequireComponent : Attribute
     {
         public Type m_Type0;
-        public Type m_Type1;
-        public Type m_Type2;
 
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class CreateAssetMenuAttribute : Attribute
     {
-        public string fileName { get; set; }
         public string menuName { get; set; }
-        public int order { get; set; }
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class DisallowMultipleComponent : Attribute
-    {
     }
 
     public enum RuntimeInitializeLoadType

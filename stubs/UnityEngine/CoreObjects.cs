@@ -17,8 +17,6 @@ namespace UnityEngine
 
         public string name { get; set; } = string.Empty;
 
-        public int GetInstanceID() => instanceId;
-
         internal void ResetIdentity()
         {
             instanceId = nextInstanceId++;
@@ -151,10 +149,7 @@ namespace UnityEngine
         {
             foreach (RequireComponent req in type.GetCustomAttributes<RequireComponent>(true))
             {
-                foreach (Type need in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                {
-                    if (need != null && GetComponent(need) == null) AddComponent(need);
-                }
+                if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             }
             return AddComponentInternal(type, true);
         }
@@ -173,18 +168,6 @@ namespace UnityEngine
         public Component GetComponent(Type type) => Components.FirstOrDefault(c => !c.isDestroyed && type.IsInstanceOfType(c));
 
         public T[] GetComponents<T>() => Components.Where(c => !c.isDestroyed && c is T).Cast<T>().ToArray();
-
-        public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            var result = new List<T>();
-            foreach (GameObject go in Tree())
-            {
-                if (includeInactive || go.activeInHierarchy) result.AddRange(go.GetComponents<T>());
-            }
-            return result.ToArray();
-        }
 
         internal IEnumerable<GameObject> Tree()
         {
@@ -249,7 +232,6 @@ namespace UnityEngine
 
         public GameObject gameObject => owner;
         public Transform transform => owner.transform;
-        public string tag => "Untagged";
 
         internal void Attach(GameObject go)
         {
@@ -260,8 +242,6 @@ namespace UnityEngine
         public T GetComponent<T>() => owner.GetComponent<T>();
         public Component GetComponent(Type type) => owner.GetComponent(type);
         public T[] GetComponents<T>() => owner.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
 
         internal void DestroyComponent()
         {
@@ -367,13 +347,12 @@ namespace UnityEngine
         }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal List<Transform> Children = new List<Transform>();
         private Transform parentTransform;
 
         public Vector3 localPosition { get; set; }
-        public Vector3 localScale { get; set; } = new Vector3(1, 1, 1);
 
         public Vector3 position
         {
@@ -386,10 +365,6 @@ namespace UnityEngine
             get => parentTransform;
             set => SetParent(value);
         }
-
-        public int childCount => Children.Count;
-
-        public Transform GetChild(int index) => Children[index];
 
         public void SetParent(Transform newParent) => SetParent(newParent, true);
 
@@ -406,22 +381,11 @@ namespace UnityEngine
             if (!isDestroyed && was != gameObject.activeInHierarchy) EngineLoop.OnActiveChanged(gameObject, gameObject.activeInHierarchy);
         }
 
-        public void SetAsLastSibling()
-        {
-            if (parentTransform == null) return;
-            parentTransform.Children.Remove(this);
-            parentTransform.Children.Add(this);
-        }
-
-        public Transform Find(string childName) => Children.FirstOrDefault(c => c.name == childName);
-
         internal void ResetHierarchy()
         {
             Children = new List<Transform>();
             parentTransform = null;
         }
-
-        public IEnumerator GetEnumerator() => Children.ToList().GetEnumerator();
     }
 
     public class RectTransform : Transform

@@ -18,8 +18,6 @@ namespace UnityEngine.Events
     {
         private readonly List<Delegate> calls = new List<Delegate>();
 
-        public void RemoveAllListeners() => calls.Clear();
-
         internal void AddCall(Delegate call) => calls.Add(call);
 
         internal void RemoveCall(object target, MethodInfo method) => calls.RemoveAll(c => c.Target == target && c.Method.Equals(method));

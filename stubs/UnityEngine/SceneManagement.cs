@@ -11,7 +11,6 @@ namespace UnityEngine.SceneManagement
 
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public bool isLoaded => IsValid() && SceneManager.IsLoaded(this);
 
         public bool IsValid() => handle != 0;
 
@@ -19,12 +18,6 @@ namespace UnityEngine.SceneManagement
         public override int GetHashCode() => handle;
         public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
         public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
-    }
-
-    public enum LoadSceneMode
-    {
-        Single = 0,
-        Additive = 1,
     }
 
     public static class SceneManager
@@ -40,8 +33,6 @@ namespace UnityEngine.SceneManagement
 
         internal static Scene SceneForNewObjects => buildingScene.IsValid() ? buildingScene : activeScene;
 
-        public static int sceneCountInBuildSettings => BuildList.Count;
-
         /// <summary>Host: the build list, in build index order; <paramref name="build"/> makes the scene's objects.</summary>
         public static void RegisterScene(int buildIndex, string name, Action build)
         {
@@ -53,17 +44,9 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetSceneByName(string name) => activeScene.IsValid() && activeScene.name == name ? activeScene : default;
 
-        internal static bool IsLoaded(Scene scene) => scene == activeScene;
-
         public static void LoadScene(int sceneBuildIndex) => Request(sceneBuildIndex);
 
-        public static void LoadScene(string sceneName) => Request(IndexOf(sceneName));
-
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => Request(sceneBuildIndex);
-
-        public static AsyncOperation LoadSceneAsync(string sceneName) => Request(IndexOf(sceneName));
-
-        private static int IndexOf(string sceneName) => BuildList.FindIndex(s => s.name == sceneName);
 
         private static AsyncOperation Request(int index)
         {
