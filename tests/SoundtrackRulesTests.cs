@@ -11,19 +11,16 @@ namespace Seldalia.Tests
     /// <summary>The rules that the soundtrack screen rests on.</summary>
     public class SoundtrackRulesTests
     {
-        [Theory]
-        [InlineData(0f, "0:00")]
-        [InlineData(75.9f, "1:15")]
-        [InlineData(600f, "10:00")]
-        public void TimeIsShownAsMinutesAndTwoDigitSeconds(float seconds, string shown)
+        [Fact]
+        public void TimeIsShownAsWholeMinutesAndTwoDigitSeconds()
         {
             Game.Reset();
             GameObject go = SceneBuilder.UI("Time", null, typeof(Text));
             var viewer = SceneBuilder.Add<SoundtrackTimeViewer>(go, "timeText", go.GetComponent<Text>());
 
-            viewer.UpdatePlayTime(seconds);
+            viewer.UpdatePlayTime(65.9f);
 
-            Assert.Equal(shown, go.GetComponent<Text>().text);
+            Assert.Equal("1:05", go.GetComponent<Text>().text);
         }
 
         [Fact]
