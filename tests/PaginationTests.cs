@@ -57,6 +57,8 @@ namespace Seldalia.Tests
 
         private static Vector2 Cursor => GameObject.Find("Cursor").GetComponent<RectTransform>().anchoredPosition;
 
+        private static float CursorAlpha => GameObject.Find("Cursor").GetComponent<CanvasGroup>().alpha;
+
         private static LocalizedArtImage Image(string sprite) => Viewer.ArtImages.First(image => image.TargetArtImageLayout.SpriteName == sprite);
 
         [Fact]
@@ -80,6 +82,19 @@ namespace Seldalia.Tests
             Assert.Null(GameObject.Find("CloseUpPanel"));
             Assert.Equal(new Vector2(400, 200), Cursor);
             Assert.Equal("ArtWorkScene", Game.ActiveScene);
+
+            // The pointer on an image shows the cursor there while it stays, and the cursor hides once it leaves.
+            Game.Run(4f);
+            Assert.Equal(0f, CursorAlpha);
+            Game.Type("hover ArtImage(Clone)");
+            Game.Run(0.5f);
+            Assert.Equal(new Vector2(-400, 200), Cursor);
+            Assert.Equal(1f, CursorAlpha);
+            Game.Run(4f);
+            Assert.Equal(1f, CursorAlpha);
+            Game.Type("leave ArtImage(Clone)");
+            Game.Run(4f);
+            Assert.Equal(0f, CursorAlpha);
         }
 
         [Fact]
@@ -92,7 +107,7 @@ namespace Seldalia.Tests
             Game.Run(3f);
             Game.Type("Submit");
             Assert.Equal(1, Page);
-            Assert.Equal(0f, GameObject.Find("Cursor").GetComponent<CanvasGroup>().alpha);
+            Assert.Equal(0f, CursorAlpha);
             Assert.Null(GameObject.Find("CloseUpPanel"));
 
             Game.Type("Next", "Next", "Next");

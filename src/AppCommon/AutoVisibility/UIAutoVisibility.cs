@@ -43,6 +43,12 @@ namespace Seldalia.AppCommon.AutoVisibility
         /// <summary>表示・非表示の処理中のコルーチン</summary>
         private Coroutine VisibilityCoroutine { get; set; }
 
+        /// <summary>自動で非表示にする表示処理が動いているか</summary>
+        private bool IsHidingAutomatically { get; set; }
+
+        /// <summary>自動非表示までの表示時間を数え始めた時刻（再度表示すると更新される）</summary>
+        private float displayStartTime;
+
         private void Awake()
         {
             // The state starts from the alpha set in the scene.
@@ -58,7 +64,15 @@ namespace Seldalia.AppCommon.AutoVisibility
         /// <summary>表示して、表示時間が過ぎたら非表示にする。再度呼ぶと表示時間が延長される</summary>
         public void ShowHideAutomatically()
         {
+            // A repeat call keeps the running fade and only restarts the display time.
+            displayStartTime = Time.time;
+            if (IsShowing && IsHidingAutomatically)
+            {
+                return;
+            }
+
             ChangeVisibility(true, ShowProcess(true));
+            IsHidingAutomatically = true;
         }
 
         /// <summary>フェードアウトして非表示にする</summary>
@@ -109,6 +123,8 @@ namespace Seldalia.AppCommon.AutoVisibility
                 StopCoroutine(VisibilityCoroutine);
                 VisibilityCoroutine = null;
             }
+
+            IsHidingAutomatically = false;
         }
 
         /// <summary>
@@ -128,7 +144,11 @@ namespace Seldalia.AppCommon.AutoVisibility
                 yield break;
             }
 
-            yield return new WaitForSeconds(displayTime);
+            displayStartTime = Time.time;
+            while (Time.time - displayStartTime < displayTime)
+            {
+                yield return null;
+            }
 
             IsShowing = false;
             UpdateBlocksRaycasts();
