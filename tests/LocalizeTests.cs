@@ -15,22 +15,24 @@ using Xunit;
 
 namespace Seldalia.Tests
 {
-    /// <summary>Jobs 13 and 15: dialogs and images in the selected language (Japanese here, from the system's).</summary>
+    /// <summary>Jobs 13 and 15: dialogs and images in the selected language, from the system's.</summary>
     public class LocalizeTests
     {
         private static CommonDialogManager Dialogs => CommonDialogManager.Instance;
 
-        private static void InJapanese(Action test)
+        private static void InJapanese(Action test) => InCulture("ja-JP", test);
+
+        private static void InCulture(string name, Action test)
         {
-            CultureInfo culture = CultureInfo.CurrentUICulture;
+            (CultureInfo culture, CultureInfo uiCulture) = (CultureInfo.CurrentCulture, CultureInfo.CurrentUICulture);
             try
             {
-                CultureInfo.CurrentUICulture = new CultureInfo("ja-JP");
+                CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo(name);
                 test();
             }
             finally
             {
-                CultureInfo.CurrentUICulture = culture;
+                (CultureInfo.CurrentCulture, CultureInfo.CurrentUICulture) = (culture, uiCulture);
             }
         }
 
@@ -42,11 +44,15 @@ namespace Seldalia.Tests
             return caches.TryGetValue(path, out ResourceCacheModel cache) ? cache.ReferenceCount : 0;
         }
 
-        [Fact]
-        public void EachDialogShowsTheMessageAndBackgroundOfTheSelectedLanguage() => InJapanese(() =>
+        /// <summary>Spanish in Mexico takes the branch that selects Mexican Spanish.</summary>
+        [Theory]
+        [InlineData("ja-JP", "Japanese", "タイトルに戻りますか。")]
+        [InlineData("es-MX", "MexicanSpanish", "¿Regresar a la pantalla de título?")]
+        public void EachDialogShowsTheMessageAndBackgroundOfTheSelectedLanguage(string culture, string language, string backToTop) => InCulture(culture, () =>
         {
             Game.Open("SplashScreenScene");
-            var master = (CommonDialogMasterData)SceneBuilder.Asset<ScriptableObject>("Dialog/MasterData/Japanese/DialogMasterData");
+            Assert.Contains("Log: Dialog/MasterData/" + language + "/DialogMasterData", Game.Log);
+            var master = (CommonDialogMasterData)SceneBuilder.Asset<ScriptableObject>("Dialog/MasterData/" + language + "/DialogMasterData");
             Assert.Equal(Enum.GetValues(typeof(CommonDialogType)).Length - 1, master.DialogInfoArray.Select(info => info.DialogType).Distinct().Count());
 
             foreach (CommonDialogMaster info in master.DialogInfoArray)
@@ -56,7 +62,7 @@ namespace Seldalia.Tests
                 Assert.Equal(info.BackgroundType == DialogBackgroundType.Small, Active("SmallBackground"));
                 Assert.Equal(info.BackgroundType == DialogBackgroundType.Large, Active("LargeBackground"));
             }
-            Assert.Equal("タイトルに戻りますか。", master.DialogInfoArray.First(info => info.DialogType == CommonDialogType.BackToTop).Message);
+            Assert.Equal(backToTop, master.DialogInfoArray.First(info => info.DialogType == CommonDialogType.BackToTop).Message);
         });
 
         [Fact]
