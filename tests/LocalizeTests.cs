@@ -105,6 +105,14 @@ namespace Seldalia.Tests
             Assert.Equal(english, Game.Get<string>(image, "LoadAssetPath"));
             Assert.Equal((references - 1, 1), (References(japanese), References(english)));
             Assert.Equal("SoundtrackTitle", image.GetComponent<Image>().sprite.name);
+
+            // A language whose atlas is missing leaves the image clear, with no exception.
+            Resources.RootPath = Path.Combine(AppContext.BaseDirectory, "Data");
+            Singleton<UserDataManager>.Instance.SelectedLocalizeLanguage = LocalizeLanguage.French;
+            EngineLoop.Post(image.LocalizeImage);
+            Game.Run(0.1f);
+            Assert.Equal((null, 0f), (image.GetComponent<Image>().sprite, image.GetComponent<Image>().color.a));
+            Assert.DoesNotContain(Game.Log, line => line.StartsWith("Exception"));
         });
 
         [Fact]

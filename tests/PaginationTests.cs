@@ -117,6 +117,13 @@ namespace Seldalia.Tests
         [Fact]
         public void ATurnWaitsForTheImagesAndReusesFreedImagesAndBackgroundSlots()
         {
+            // An image set again before its first load is in stays loading until the second one is.
+            var closeUp = Game.Get<LocalizedArtImage>(Game.Get<PaginationCloseUpViewer>(Viewer, "targetCloseUpViewer"), "closeUpArtImage");
+            EngineLoop.Post(() => { closeUp.SetArtImage(Image("Art000_01").TargetArtImageLayout); closeUp.SetArtImage(Image("Art000_02").TargetArtImageLayout); });
+            Game.Run(Game.Frame);
+            Game.RunUntil(() => !closeUp.IsLoading);
+            Assert.Equal("Art000_02", closeUp.GetComponent<Image>().sprite?.name);
+
             Game.Type("Next");
             Game.Run(3f);
             Game.Type("Next");

@@ -110,9 +110,13 @@ namespace Seldalia.AppCommon.Localize
 
             TargetArtImageLayout = imagelayout;
             // IsLoading covers the whole async load, fallback included, so callers can wait on it.
+            // A load that a newer layout replaced leaves the flag to the newer load.
             IsLoading = true;
             await SetLocalizeImageContent();
-            IsLoading = false;
+            if (TargetArtImageLayout == imagelayout)
+            {
+                IsLoading = false;
+            }
         }
 
         protected override string GetLocalizeContentFilePath()

@@ -75,9 +75,8 @@ namespace Seldalia.AppCommon.Localize
             // The previously held atlas is released only after the new one has loaded, to avoid a
             // blank frame; the same path is kept.
             RemoveLoadedAsset(path);
-            // No null check here: if the atlas fails to load this throws, where the base class
-            // expects null so it can fall back.
-            return tmp.GetSprite(TargetSpriteName);
+            // A failed or cancelled load gives null, which tells the base class to fall back.
+            return tmp != null ? tmp.GetSprite(TargetSpriteName) : null;
         }
 
         private void RemoveLoadedAsset(string path)

@@ -30,7 +30,8 @@ namespace Seldalia.AppCommon.System
 
         void Awake()
         {
-            if (instance == null)
+            // An object that Instance already found before this Awake is kept the same way.
+            if (instance == null || instance == this)
             {
                 //Awake元をインスタンスに登録
                 instance = this as T;

@@ -130,7 +130,10 @@ namespace Seldalia.AppCommon.UserInput
 
 
             // 入力装置がマウスの状態で起動していることがあるのでゲームパッド入力に切り替える
-            this.targetPlayerInput.SwitchCurrentControlScheme(ControlScheme.Gamepad.ToString(), Gamepad.current);
+            if (Gamepad.current != null)
+            {
+                this.targetPlayerInput.SwitchCurrentControlScheme(ControlScheme.Gamepad.ToString(), Gamepad.current);
+            }
         }
 
         private void Update()
