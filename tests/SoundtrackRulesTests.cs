@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using Seldalia.FS03Common.Soundtrack;
 using Seldalia.Player;
 using UnityEngine;
@@ -58,6 +59,21 @@ namespace Seldalia.Tests
             Assert.Equal((3, 0), (Selected, Top));
             Game.Type("KeyGuide", "SkipNext");
             Assert.Equal((3, 0), (Selected, Top));
+
+            // With the list scrolled away from the selection, a skip selects a shown row.
+            Game.Type("KeyGuide", "ScrollWheel 0 -600", "SkipNext");
+            Assert.Equal((7, 7), (Selected, Top));
+        }
+
+        [Fact]
+        public void BackgroundsAskedForTogetherEachLandInTheirOwnSlot()
+        {
+            Game.Open("SoundtrackScene");
+            var loader = Game.Get<SoundtrackBackgroundSpriteAtlasLoader>(Game.Find<SoundtrackPlayViewer>(), "BackgroundSpriteAtlasLoader");
+            Task both = null;
+            EngineLoop.Post(() => both = Task.WhenAll(loader.LoadingBackground(3), loader.LoadingBackground(4)));
+            Game.RunUntil(() => both != null && both.IsCompleted);
+            Assert.Equal(("SoundtrackBackground3", "SoundtrackBackground4"), (loader.BackgroundSprites[3]?.name, loader.BackgroundSprites[4]?.name));
         }
 
         [Fact]

@@ -90,6 +90,8 @@ namespace Seldalia.Tests
             Assert.Equal(CommonDialogType.BackToTopInSoundtrack, CommonDialogManager.Instance.OpeningDialogType);
             Game.Type("Navigate 0 -1", "Submit");
             Assert.Equal((CommonDialogType.None, 0), (CommonDialogManager.Instance.OpeningDialogType, Selected));
+            Game.Run(0.5f);
+            Assert.Equal(1f, Ui<CanvasGroup>("LeftSideUI").alpha);
             Game.Type("Navigate 0 -1");
             Assert.Equal(1, Selected);
 

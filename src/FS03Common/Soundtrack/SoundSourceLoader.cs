@@ -87,10 +87,12 @@ namespace Seldalia.FS03Common.Soundtrack
         /// </summary>
         public void RemoveAllAssetReferense()
         {
-            // Null means nothing was loaded yet, so there is nothing extra to queue.
+            // Null means nothing was loaded yet, so there is nothing extra to queue. The path is
+            // forgotten once queued, so a later load or call does not release it again.
             if (LoadAssetPath != null)
             {
                 RemoveAssetPathList.Add(LoadAssetPath);
+                LoadAssetPath = null;
             }
 
             // The clip is cleared before the release so no caller keeps using an asset whose

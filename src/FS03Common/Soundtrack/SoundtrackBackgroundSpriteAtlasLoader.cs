@@ -50,13 +50,16 @@ namespace Seldalia.FS03Common.Soundtrack
         {
             if (IsLoading)
             {
-                // WaitLoading is an iterator that is neither started nor awaited here, so a second
-                // call does not actually wait for the first load.
+                // Awaiting the iterator runs it as a coroutine, so a second call waits for the first
+                // load.
                 await WaitLoading();
             }
 
+            // The number is kept here, since a later LoadingBackground call sets LoadSpriteNumber
+            // while this load awaits.
+            var loadSpriteNumber = LoadSpriteNumber;
             // A slot that already holds a sprite is reused and no new atlas reference is taken.
-            if (BackgroundSprites[LoadSpriteNumber] == null)
+            if (BackgroundSprites[loadSpriteNumber] == null)
             {
                 CancelTokenSource = new CancellationTokenSource();
                 
@@ -87,9 +90,9 @@ namespace Seldalia.FS03Common.Soundtrack
                 
                 // The sprite name is the base name plus the index, e.g. base "bg" and index 3 give
                 // "bg3".
-                var spriteName = $"{BackgroundSpriteName}{LoadSpriteNumber}";
+                var spriteName = $"{BackgroundSpriteName}{loadSpriteNumber}";
                 
-                BackgroundSprites[LoadSpriteNumber] = loadedSpriteAtlas.GetSprite(spriteName);
+                BackgroundSprites[loadSpriteNumber] = loadedSpriteAtlas.GetSprite(spriteName);
                 
                 IsLoading = false;
             }
@@ -138,12 +141,12 @@ namespace Seldalia.FS03Common.Soundtrack
                 BackgroundSprites[i] = null;
             }
             
-            // LoadedSpriteLists is not cleared here, so calling this twice releases the same paths
-            // again.
+            // The list is cleared after the release, so a second call releases nothing twice.
             foreach (string loadedSprite in LoadedSpriteLists)
             {
                 Singleton<AssetLoadManager>.Instance.RemoveAssetReference(loadedSprite);
             }
+            LoadedSpriteLists.Clear();
         }
     }
 }

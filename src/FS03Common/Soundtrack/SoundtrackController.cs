@@ -165,7 +165,7 @@ namespace Seldalia.FS03Common.Soundtrack
         }
 
         /// <summary>
-        /// The mouse UI is hidden before the confirm dialog. The cancel button does nothing here.
+        /// The mouse UI is hidden before the confirm dialog and shown again when it is cancelled.
         /// </summary>
         private void BackToTopSceneAction()
         {
@@ -183,6 +183,10 @@ namespace Seldalia.FS03Common.Soundtrack
                 },
                 () =>
                 {
+                    if (Singleton<RuntimeDeviceManager>.Instance.IsRuntimeOnPC())
+                    {
+                        SingletonMonoBehaviour<MouseUIManager>.Instance.ShowMouseUI();
+                    }
                 }
             });
             SingletonMonoBehaviour<CommonDialogManager>.Instance.Open(CommonDialogType.BackToTopInSoundtrack, model);

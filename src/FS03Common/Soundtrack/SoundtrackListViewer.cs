@@ -685,7 +685,8 @@ namespace Seldalia.FS03Common.Soundtrack
             }
             else
             {
-                selectIndex = FS03RuntimeDataManager.Instance.CurrentSelectedSoundtrackIndex - topShowingSoundtrackIndex;
+                // A selection scrolled out of view takes the nearest shown row.
+                selectIndex = Mathf.Clamp(FS03RuntimeDataManager.Instance.CurrentSelectedSoundtrackIndex - topShowingSoundtrackIndex, 0, MaxVisibleViewCount - 1);
             }
             
             //カーソルを合わせる

@@ -129,6 +129,13 @@ namespace Seldalia.FS03Common.SoundtrackExport
                     // remain in place.
                     await ExportOneSoundtrack(soundSourceName);
                 }
+
+                // A cancel pressed while the last file was written.
+                if (IsCancelled)
+                {
+                    CancelledExportSoundtrack();
+                    return;
+                }
             }
             catch (Exception ex)
             {

@@ -76,14 +76,15 @@ namespace Seldalia.FS03Common.SoundtrackExport
                         break;
                     default:
                         Debug.LogErrorFormat("USB選択ダイアログエラー:{0}", ret);
+                        type = PS4DialogStatus.Error;
                         break;
                 }
             }
 
             TerminatePlugin();
 
-            // Callers treat only Error and FinishCancel specially. Any other non-Showing status
-            // counts as success.
+            // Callers treat only Error and FinishCancel specially; an unknown status has become
+            // Error above.
             return type;
         }
 
