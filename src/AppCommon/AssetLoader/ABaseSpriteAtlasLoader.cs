@@ -23,7 +23,7 @@ namespace Seldalia.AppCommon.AssetLoader
         /// <summary>
         /// One entry per completed load, so RemoveSpriteAtlas gives back each reference taken.
         /// </summary>
-        protected List<string> LoadedSpriteLists { get; private set; } = new List<string>();
+        protected List<string> LoadedAssetPaths { get; private set; } = new List<string>();
 
         /// <summary>読み込むスプライトアトラスのパス</summary>
         protected abstract string GetAssetPath();
@@ -33,18 +33,18 @@ namespace Seldalia.AppCommon.AssetLoader
         {
             string loadAssetPath = GetAssetPath();
             SpriteAtlasData = await Singleton<AssetLoadManager>.Instance.LoadAsset<SpriteAtlas>(loadAssetPath);
-            LoadedSpriteLists.Add(loadAssetPath);
+            LoadedAssetPaths.Add(loadAssetPath);
         }
 
         /// <summary>読み込んだスプライトアトラスを全て解放する</summary>
         public void RemoveSpriteAtlas()
         {
-            foreach (string loadedAssetPath in LoadedSpriteLists)
+            foreach (string loadedAssetPath in LoadedAssetPaths)
             {
                 Singleton<AssetLoadManager>.Instance.RemoveAssetReference(loadedAssetPath);
             }
 
-            LoadedSpriteLists.Clear();
+            LoadedAssetPaths.Clear();
             SpriteAtlasData = null;
         }
     }

@@ -19,7 +19,7 @@ namespace Seldalia.AppCommon.AssetLoader
         /// A load whose token is cancelled by the time it completes gives its reference back
         /// itself and returns null; a missing asset also returns null.
         /// </summary>
-        public async Task<T> LoadAsset<T>(string path, CancellationToken token = default) where T : UnityEngine.Object
+        public async Task<T> LoadAsset<T>(string path, CancellationToken token = default) where T : Object
         {
             if (!ResourceCaches.TryGetValue(path, out ResourceCacheModel resourceCache))
             {

@@ -33,7 +33,7 @@ namespace Seldalia.AppCommon.AssetLoader
         /// <summary>初期化</summary>
         public void Init(
             string usingMipMapsPath,
-            AssetDataModel uISpriteAtlasData,
+            AssetDataModel uiSpriteAtlasData,
             AssetDataModel inputKeySpriteAtlasData,
             PaginationDataModel paginationCreditData,
             AssetDataModel dialogInfoData)
@@ -41,7 +41,7 @@ namespace Seldalia.AppCommon.AssetLoader
             // Init does not set the title or art data; SetTitleData and SetArtWorkData must run
             // before their getters, or those getters dereference null.
             UsingMipMapsPath = usingMipMapsPath;
-            UISpriteAtlasData = uISpriteAtlasData;
+            UISpriteAtlasData = uiSpriteAtlasData;
             InputKeySpriteAtlasData = inputKeySpriteAtlasData;
             PaginationCreditData = paginationCreditData;
             DialogInfoData = dialogInfoData;
@@ -65,22 +65,19 @@ namespace Seldalia.AppCommon.AssetLoader
         {
             AssetDataModel dataModel = TitleSpriteAtlasData;
             // Unlike the UI and input-key atlases, the title atlas path has no mip-map prefix.
-            string folder = $"{dataModel.CommonPath}/{dataModel.GetAssetPath()}/{dataModel.Name}";
-            return folder;
+            return $"{dataModel.CommonPath}/{dataModel.GetAssetPath()}/{dataModel.Name}";
         }
 
         public string GetUISpriteAtlasPath()
         {
             AssetDataModel dataModel = UISpriteAtlasData;
-            string folder = $"{UsingMipMapsPath}/{dataModel.CommonPath}/{dataModel.GetAssetPath()}/{dataModel.Name}";
-            return folder;
+            return $"{UsingMipMapsPath}/{dataModel.CommonPath}/{dataModel.GetAssetPath()}/{dataModel.Name}";
         }
 
         public string GetInputKeySpriteAtlasPath()
         {
             AssetDataModel dataModel = InputKeySpriteAtlasData;
-            string folder = $"{UsingMipMapsPath}/{dataModel.CommonPath}/{dataModel.GetAssetPath()}/{dataModel.Name}";
-            return folder;
+            return $"{UsingMipMapsPath}/{dataModel.CommonPath}/{dataModel.GetAssetPath()}/{dataModel.Name}";
         }
 
         /// <summary>Artのスプライトパスを取得する</summary>
@@ -130,16 +127,14 @@ namespace Seldalia.AppCommon.AssetLoader
         public string GetPageLayoutDataPath()
         {
             AssetDataModel dataModel = CurrntPaginationDataModel.PageLayoutData;
-            string folder = $"{dataModel.CommonPath}/{dataModel.GetAssetPath()}/{dataModel.Name}";
-            return folder;
+            return $"{dataModel.CommonPath}/{dataModel.GetAssetPath()}/{dataModel.Name}";
         }
 
         /// <summary>ダイアログ情報のパスを返す</summary>
         public string GetDialogInfoPath()
         {
             AssetDataModel dataModel = DialogInfoData;
-            string folder = $"{dataModel.CommonPath}/{dataModel.GetAssetPath()}/{dataModel.Name}";
-            return folder;
+            return $"{dataModel.CommonPath}/{dataModel.GetAssetPath()}/{dataModel.Name}";
         }
     }
 }

@@ -71,12 +71,12 @@ namespace Seldalia.AppCommon.Localize
 
         protected override async Task<Sprite> LoadLocalizeContent(string path)
         {
-            var tmp = await Singleton<AssetLoadManager>.Instance.LoadAsset<SpriteAtlas>(path, CancelTokenSource.Token);
+            var spriteAtlas = await Singleton<AssetLoadManager>.Instance.LoadAsset<SpriteAtlas>(path, CancelTokenSource.Token);
             // The previously held atlas is released only after the new one has loaded, to avoid a
             // blank frame; the same path is kept.
             RemoveLoadedAsset(path);
             // A failed or cancelled load gives null, which tells the base class to fall back.
-            return tmp != null ? tmp.GetSprite(TargetSpriteName) : null;
+            return spriteAtlas != null ? spriteAtlas.GetSprite(TargetSpriteName) : null;
         }
 
         private void RemoveLoadedAsset(string path)

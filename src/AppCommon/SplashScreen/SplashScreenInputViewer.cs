@@ -14,8 +14,8 @@ namespace Seldalia.AppCommon.SplashScreen
                 // splash on their start edge.
                 return new UserInputAction[]
                 {
-                    new (UserInputActionMap.Any,new Action<InputAction.CallbackContext>(InputDeactivateSplashScreen),ActionType.Started),
-                    new (UserInputActionMap.MouseUpdate,new Action<InputAction.CallbackContext>(InputDeactivateSplashScreen),ActionType.Started)
+                    new (UserInputActionMap.Any,InputDeactivateSplashScreen,ActionType.Started),
+                    new (UserInputActionMap.MouseUpdate,InputDeactivateSplashScreen,ActionType.Started)
                 };
             }
         }

@@ -124,7 +124,6 @@ namespace Seldalia.AppCommon.Steam
         /// </summary>
         public void ApplyUserInput(IUserInputActionModel currentActiveUserInputActionModel, Action switchGamepadAction)
         {
-            bool isUpdatedNavigateInputValue = false;
             if (!InputInitialized) return;
             if (currentActiveUserInputActionModel == null) return;
             // Fills InputHandleArray and returns how many slots are valid; only those indices are
@@ -194,9 +193,9 @@ namespace Seldalia.AppCommon.Steam
                         if (!userInputActionMapArray.Contains(UserInputActionMap.Navigate))
                         {
                             float currentInputValue = buttonValue ? 1 : 0;
-                            buttonValue = IsValidInput(currentInputValue, ButtonInputValueArray[i][j], userInputAction.TargetActionType);
+                            bool isPerformed = IsValidInput(currentInputValue, ButtonInputValueArray[i][j], userInputAction.TargetActionType);
                             ButtonInputValueArray[i][j] = currentInputValue;
-                            if (buttonValue)
+                            if (isPerformed)
                             {
                                 userInputAction.ExecuteProcess?.Invoke(default);
                             }
@@ -235,8 +234,7 @@ namespace Seldalia.AppCommon.Steam
                     if (userInputAction == null) continue;
                     // Non-short-circuit | evaluates both axes; either axis changing from 0 to ±1
                     // fires with the combined vector, e.g. (0,0) to (1,0).
-                    var navigateIsPerformed = isUpdatedNavigateInputValue |
-                                              IsValidInput(navigateInputValue.y, PrevNavigateInputValue.y, userInputAction.TargetActionType) |
+                    var navigateIsPerformed = IsValidInput(navigateInputValue.y, PrevNavigateInputValue.y, userInputAction.TargetActionType) |
                                               IsValidInput(navigateInputValue.x, PrevNavigateInputValue.x, userInputAction.TargetActionType);
                     if (navigateIsPerformed)
                     {

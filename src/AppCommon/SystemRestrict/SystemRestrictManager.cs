@@ -9,7 +9,7 @@ namespace Seldalia.AppCommon.SystemRestrict
 
         private void Start()
         {
-            RuntimePlatform runtimePlatform = UnityEngine.Application.platform;
+            RuntimePlatform runtimePlatform = Application.platform;
 
             // プラットフォームで制限をかける処理を入れ替える
             if (runtimePlatform == RuntimePlatform.WSAPlayerX86 || runtimePlatform == RuntimePlatform.WSAPlayerX64 || runtimePlatform == RuntimePlatform.WSAPlayerARM)

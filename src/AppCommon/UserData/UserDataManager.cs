@@ -10,7 +10,7 @@ namespace Seldalia.AppCommon.UserData
     {
         private UserData TargetUserData { get; set; }
 
-        public Seldalia.AppCommon.Localize.LocalizeLanguage SelectedLocalizeLanguage
+        public LocalizeLanguage SelectedLocalizeLanguage
         {
             // TargetUserData is null until LoadUserData has run, so this throws when used earlier.
             get => TargetUserData.SelectedLocalizeLanguage;

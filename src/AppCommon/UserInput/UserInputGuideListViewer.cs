@@ -18,7 +18,7 @@ namespace Seldalia.AppCommon.UserInput
         /// </summary>
         private static readonly string ps4KeyGuideCircle = "PS4_Circle";
         /// <summary>
-        /// Neither key name is read in the shown code.
+        /// Neither key name is read.
         /// </summary>
         private static readonly string ps4KeyGuideCross = "PS4_Cross";
 
@@ -78,7 +78,7 @@ namespace Seldalia.AppCommon.UserInput
         public void UpdateView(UserInputAction[] targetUserInputActionArray)
         {
             // 対象UserInputActionをHierarchy + Cellに反映させる
-            int dupIdx = 0;
+            int usedCellCount = 0;
             if (targetUserInputActionArray != null)
             {
                 foreach(UserInputAction userInputAction in targetUserInputActionArray)
@@ -92,14 +92,14 @@ namespace Seldalia.AppCommon.UserInput
                     UserInputGuideListCellViewer target;
                     // Cells are reused in order and new ones are only created when the pool is
                     // short, so the pool never shrinks.
-                    if (dupIdx < InputGuideListCellViewerList.Count)
+                    if (usedCellCount < InputGuideListCellViewerList.Count)
                     {
-                        target = InputGuideListCellViewerList[dupIdx];
+                        target = InputGuideListCellViewerList[usedCellCount];
                         target.gameObject.SetActive(true);
                     }
                     else
                     {
-                        target = UnityEngine.Object.Instantiate(inputGuideListCellViewerPrefab, transform);
+                        target = Instantiate(inputGuideListCellViewerPrefab, transform);
                         InputGuideListCellViewerList.Add(target);
                     }
 
@@ -107,19 +107,19 @@ namespace Seldalia.AppCommon.UserInput
                     // The atlas must already be loaded; GetSprite is called on SpriteAtlasData
                     // without a check.
                     target.SetInputKeySprite(InputKeySpriteAssetLoader.SpriteAtlasData.GetSprite(tergetInputSpriteName));
-                    ++dupIdx;
+                    ++usedCellCount;
                 }
             }
 
             // 使わないものについては表示を切る
-            for (int i = dupIdx; i < InputGuideListCellViewerList.Count; i++)
+            for (int i = usedCellCount; i < InputGuideListCellViewerList.Count; i++)
             {
                 // Leftover cells are hidden rather than destroyed so later updates can reuse them.
                 InputGuideListCellViewerList[i].gameObject.SetActive(false);
             }
 
             // Update自体は実施しているため
-            IsShowingGuide = (dupIdx != 0);
+            IsShowingGuide = (usedCellCount != 0);
 
             // 非表示（キーボード状態やタッチ状態のとき)
             if (SingletonMonoBehaviour<UserInputManager>.Instance.IsUsingGamepad == false || IsShowingByPad == false)

@@ -86,7 +86,7 @@ namespace Seldalia.FS03Common.Soundtrack
                 
                 // The path is recorded only after a completed load, so RemoveLoadedAssets releases
                 // exactly what was kept.
-                LoadedSpriteLists.Add(loadAssetPath);
+                LoadedAssetPaths.Add(loadAssetPath);
                 
                 // The sprite name is the base name plus the index, e.g. base "bg" and index 3 give
                 // "bg3".
@@ -142,11 +142,11 @@ namespace Seldalia.FS03Common.Soundtrack
             }
             
             // The list is cleared after the release, so a second call releases nothing twice.
-            foreach (string loadedSprite in LoadedSpriteLists)
+            foreach (string loadedAssetPath in LoadedAssetPaths)
             {
-                Singleton<AssetLoadManager>.Instance.RemoveAssetReference(loadedSprite);
+                Singleton<AssetLoadManager>.Instance.RemoveAssetReference(loadedAssetPath);
             }
-            LoadedSpriteLists.Clear();
+            LoadedAssetPaths.Clear();
         }
     }
 }
