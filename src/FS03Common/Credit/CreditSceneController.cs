@@ -46,9 +46,8 @@ namespace Seldalia.FS03Common.Credit
             // クレジットシーンの準備
             await this.paginationController.Init(() =>
             {
-                // Called by the pagination when it finishes. It opens the scene with build index
-                // 2.
-                SingletonMonoBehaviour<SceneLoadManager>.Instance.LoadScene(2);
+                // Called by the pagination when it finishes. It goes back to the top scene.
+                SingletonMonoBehaviour<SceneLoadManager>.Instance.LoadScene((int)FS03CommonConstant.SceneId.TopScene);
             }, false);
         }
     }

@@ -88,8 +88,8 @@ namespace Seldalia.FS03Common.Init
                 Debug.LogFormat("Audioコンフィグを設定します\nDSPBufferSize：{0}\nSampleRate：{1}", clonedConfig.dspBufferSize, clonedConfig.sampleRate);
             }
 
-            AudioConfiguration clonedConfig2 = AudioSettings.GetConfiguration();
-            Debug.LogFormat("Audio設定 DSP:{0} SampleRate:{1}", clonedConfig2.dspBufferSize, clonedConfig2.sampleRate);
+            AudioConfiguration currentConfig = AudioSettings.GetConfiguration();
+            Debug.LogFormat("Audio設定 DSP:{0} SampleRate:{1}", currentConfig.dspBufferSize, currentConfig.sampleRate);
 
             // Initシーンからの遷移の場合
             SingletonMonoBehaviour<SceneLoadManager>.Instance.LoadScene((int)nextSceneId);
@@ -112,7 +112,7 @@ namespace Seldalia.FS03Common.Init
                 // equal build indices, and build index 0 must be InitScene.
                 nextSceneId = (FS03CommonConstant.SceneId)currentScene.buildIndex;
 
-                SceneManager.LoadScene(0);
+                SceneManager.LoadScene((int)FS03CommonConstant.SceneId.InitScene);
             }
         }
     }

@@ -4,9 +4,11 @@ using System.Threading.Tasks;
 using Seldalia.AppCommon.CommonDialog;
 using Seldalia.AppCommon.MouseUI;
 using Seldalia.AppCommon.RuntimeDevice;
+using Seldalia.AppCommon.SceneLoad;
 using Seldalia.AppCommon.System;
 using Seldalia.AppCommon.UserInput;
 using Seldalia.FS03Common.RuntimeData;
+using Seldalia.FS03Common.System;
 
 using UnityEngine;
 using UnityEngine.Events;
@@ -140,16 +142,16 @@ namespace Seldalia.FS03Common.Soundtrack
         private void ScrollSoundtrackPlaySound(int soundIndex)
         {
             int topIndex = targetSoundtrackListViewer.GetShowingTopSoundtrackIndex();
-            int maxIndex = targetSoundtrackListViewer.MaxVisibleViewCount;
+            int visibleCount = targetSoundtrackListViewer.MaxVisibleViewCount;
             if (topIndex >= soundIndex)
             {
                 // At index 0 there is no row above, so scrolling to index 0 avoids a -1 target.
                 if (soundIndex == 0) targetSoundtrackListViewer.ScrollTargetSoundtrackIndex(soundIndex);
                 else targetSoundtrackListViewer.ScrollTargetSoundtrackIndex(soundIndex - 1);
             }
-            else if (topIndex + maxIndex - 1 <= soundIndex)
+            else if (topIndex + visibleCount - 1 <= soundIndex)
             {
-                targetSoundtrackListViewer.ScrollTargetSoundtrackIndex(soundIndex - maxIndex + 2);
+                targetSoundtrackListViewer.ScrollTargetSoundtrackIndex(soundIndex - visibleCount + 2);
             }
             SelectSoundtrackView(soundIndex);
             targetSoundtrackListViewer.UpdateSelectedImage();
@@ -179,7 +181,7 @@ namespace Seldalia.FS03Common.Soundtrack
                 () =>
                 {
                     //ゲーム本編復帰
-                    SingletonMonoBehaviour<Seldalia.AppCommon.SceneLoad.SceneLoadManager>.Instance.LoadScene((int) Seldalia.FS03Common.System.FS03CommonConstant.SceneId.TopScene);
+                    SingletonMonoBehaviour<SceneLoadManager>.Instance.LoadScene((int)FS03CommonConstant.SceneId.TopScene);
                 },
                 () =>
                 {

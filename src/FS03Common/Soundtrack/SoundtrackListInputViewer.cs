@@ -209,7 +209,7 @@ namespace Seldalia.FS03Common.Soundtrack {
 		private void ScrollList(InputAction.CallbackContext context)
 		{
 			// Scroll reads only the vertical wheel delta and passes it on unscaled.
-			float        verticalInputValue = context.ReadValue<Vector2>().y;
+			float verticalInputValue = context.ReadValue<Vector2>().y;
 			this.ScrollAction(verticalInputValue);
 		}
 		

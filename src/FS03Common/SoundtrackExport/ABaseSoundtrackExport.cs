@@ -244,13 +244,13 @@ namespace Seldalia.FS03Common.SoundtrackExport
         protected async Task<byte[]> GetSoundSourceBytes(string soundSourceName)
         {
             var loadAssetPath = SingletonMonoBehaviour<FS03CommonAssetPathManager>.Instance.GetByteSoundSourcePath(soundSourceName);
-            var textAsset = await AppCommon.System.Singleton<AppCommon.AssetLoader.AssetLoadManager>.Instance.LoadAsset<TextAsset>(loadAssetPath);
+            var textAsset = await Singleton<AppCommon.AssetLoader.AssetLoadManager>.Instance.LoadAsset<TextAsset>(loadAssetPath);
             // Only whether the asset loaded is logged; a null asset throws on the next line, which
             // ExportSoundtrack catches as a failure.
             Debug.LogFormat("TextAssetの読み込み：{0}\n{1}", textAsset != null, loadAssetPath);
             var bytes = textAsset.bytes;
             // The reference is released after the bytes are taken, so the array stays valid.
-            AppCommon.System.Singleton<AppCommon.AssetLoader.AssetLoadManager>.Instance.RemoveAssetReference(loadAssetPath);
+            Singleton<AppCommon.AssetLoader.AssetLoadManager>.Instance.RemoveAssetReference(loadAssetPath);
             return bytes;
         }
 

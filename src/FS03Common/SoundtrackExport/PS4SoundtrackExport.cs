@@ -138,8 +138,7 @@ namespace Seldalia.FS03Common.SoundtrackExport
 
         protected override string GetExportFilePath(string soundSourceName)
         {
-            var backupPath = GetExportDirectoryPath(MapDirectoryPath);
-            return $"{backupPath}/{soundSourceName}.mp3";
+            return $"{GetExportDirectoryPath(MapDirectoryPath)}/{soundSourceName}.mp3";
         }
 
         #endregion
@@ -222,11 +221,9 @@ namespace Seldalia.FS03Common.SoundtrackExport
             var availableSpace = GetStorageSpace();
             Debug.LogFormat("USBの空き容量:{0} byte", availableSpace);
 
-            // -2 is passed as a PS4USBErrorType value so that the not-enough-capacity dialog is
-            // chosen. It only works if that enum value is -2.
             if (!IsCapacityEnough(availableSpace))
             {
-                SetFailedErrorType(-2);
+                SetFailedErrorType((int)PS4USBErrorType.NotCapacity);
             }
         }
 

@@ -50,21 +50,21 @@ namespace Seldalia.FS03Common.SoundtrackExport
                 return PS4DialogStatus.Error;
             }
 
-            var type = PS4DialogStatus.Showing;
+            var status = PS4DialogStatus.Showing;
             Debug.LogFormat("USB選択中:{0}", ret);
             // Polls once per frame until the status leaves Showing. Any value other than Showing,
             // including an unknown one, ends the loop.
-            while (type == PS4DialogStatus.Showing)
+            while (status == PS4DialogStatus.Showing)
             {
                 // WaitFrame returns an IEnumerator, so awaiting it relies on an awaiter extension
                 // for IEnumerator.
                 await WaitFrame();
 
                 ret = UpdateUSBStorageDialog();
-                type = (PS4DialogStatus) Enum.ToObject(
+                status = (PS4DialogStatus) Enum.ToObject(
                     typeof(PS4DialogStatus), ret);
 
-                switch (type)
+                switch (status)
                 {
                     case PS4DialogStatus.FinishSubmit:
                         Debug.LogFormat("USB選択成功:{0}", ret);
@@ -76,7 +76,7 @@ namespace Seldalia.FS03Common.SoundtrackExport
                         break;
                     default:
                         Debug.LogErrorFormat("USB選択ダイアログエラー:{0}", ret);
-                        type = PS4DialogStatus.Error;
+                        status = PS4DialogStatus.Error;
                         break;
                 }
             }
@@ -85,7 +85,7 @@ namespace Seldalia.FS03Common.SoundtrackExport
 
             // Callers treat only Error and FinishCancel specially; an unknown status has become
             // Error above.
-            return type;
+            return status;
         }
 
         #endregion

@@ -11,12 +11,12 @@ namespace Seldalia.FS03Common.System
     public class FS03CommonAssetPathManager : SingletonMonoBehaviour<FS03CommonAssetPathManager> 
     {
         /// <summary>
-        /// 共通的なUIのスプライトアトラスのパス
+        /// UsingMipMapsPath is passed to AssetPathManager.Init along with the common UI, input,
+        /// credit and dialog data, and is also prefixed to the soundtrack UI atlas path.
         /// </summary>
         private const string UsingMipMapsPath = "UsingMipMaps";
         /// <summary>
-        /// UsingMipMapsPath is passed to AssetPathManager.Init along with the common UI, input,
-        /// credit and dialog data, and is also prefixed to the soundtrack UI atlas path.
+        /// 共通的なUIのスプライトアトラスのパス
         /// </summary>
         private const string CommonUIPath = "LocalizedUI";
         /// <inheritdoc cref="CommonUIPath"/>
